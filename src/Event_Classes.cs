@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 
-using Zalnomex.Decipher.Data;
 using Zalnomex.Decipher.Engine;
-using Zalnomex.Decipher.Parsing;
 
 namespace Zalnomex.Decipher.GUI
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Data;
 
 using Zalnomex.Decipher.GUI;
-using Zalnomex.Decipher.Utility;
 
 using Crownwood.Magic.Docking;
 

@@ -67,6 +67,34 @@ namespace Zalnomex.Decipher.GUI
         private MenuItem mitmExpression_Open;
 		#endregion Controls
 
+		#region Constructors
+
+        public frmMain()
+        {
+            InitializeComponent();
+
+            // The layout file lives in a folder of its own under the user's application data;
+            // frmMain_Closing creates the folder.
+            _filenameWindowConfig = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+                Application.ProductName), FILENAME_CONFIG_WINDOWLAYOUT);
+
+            // Create a manager that docks the panels inside the toolbar, around the expression panel
+            _manager = new DockingManager(this, Crownwood.Magic.Common.VisualStyle.IDE);
+            _manager.OuterControl = tbMain;
+            _manager.InnerControl = _panelRegularExpression;
+
+            // Load the layout once the panels have been docked by frmMain_Load
+            this.Load += new EventHandler(this.OnLoad);
+
+            _panelMatchResults.ResultSelected += new ResultSelectedEventHandler(_panelInputText.MatchResults_ResultSelected);
+            _panelMatchResults.MatchStarted += new EventHandler(_panelMatchResults_MatchStarted);
+            _panelMatchResults.MatchFinished += new EventHandler(_panelMatchResults_MatchFinished);
+            _panelLanguageElements.ElementInsert += new ElementInsertEventHandler(_panelLanguageElements_ElementInsert);
+            _manager.SaveCustomConfig += new DockingManager.SaveCustomConfigHandler(OnSaveConfig);
+            _manager.LoadCustomConfig += new DockingManager.LoadCustomConfigHandler(OnLoadConfig);
+        }
+		#endregion Constructors
+
 		#region Main
         /// <summary>
         /// The main entry point for the application.

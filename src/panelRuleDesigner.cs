@@ -7,9 +7,7 @@ using System.Xml;
 using Crownwood.Magic.Common;
 using Crownwood.Magic.Docking;
 
-using Zalnomex.Decipher.Data;
 using Zalnomex.Decipher.Engine;
-using Zalnomex.Decipher.Parsing;
 
 namespace Zalnomex.Decipher.GUI
 {
