@@ -1,5 +1,6 @@
 // Stand-in for the Magic docking library: only the members the designer calls, written from
 // those callers on plain Windows Forms.
+using System;
 using System.Windows.Forms;
 
 namespace Crownwood.Magic.Docking
@@ -52,6 +53,9 @@ namespace Crownwood.Magic.Docking
             content.Control.Dock = DockStyle.Fill;
             page.Controls.Add(content.Control);
             _tabs.TabPages.Add(page);
+            // The content gets its handle now, on the thread that docks it, even on a hidden tab;
+            // without a handle Mono reports InvokeRequired false to the content's worker threads.
+            IntPtr handle = content.Control.Handle;
             base.AddContent(content);
         }
     }
