@@ -992,6 +992,7 @@ namespace Zalnomex.Decipher.GUI
             this.Controls.Add(this.tbMain);
             this.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.KeyPreview = true;
             this.Menu = this.mainMenu1;
             this.Name = "frmMain";
             this.Text = "Zalnomex Software Regular Expression Designer - www.regexdesigner.example";
