@@ -211,6 +211,27 @@ namespace Zalnomex.Decipher.GUI
                 MatchCollection matches = _regex.Matches(this._InputText);
                 int nMatches = matches.Count;
                 TimeSpan span = DateTime.Now.Subtract(dtStart);
+                // The replacement result is rebuilt only when a replace expression is set. Escape
+                // sequences like \t or \n typed by the user are unescaped first, so they act as
+                // real characters in the replacement.
+                if (_replaceExpression != string.Empty)
+                {
+                    try
+                    {
+                       string unescaped = Regex.Unescape(_replaceExpression);
+                       _replaceResultLast = _regex.Replace(this._InputText, unescaped);
+                    }
+                    catch (Exception err)
+                    {
+                       MessageBox.Show(this, "Invalid Replace Expression" + "\n\n" + err.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    }
+                }
+                else
+                {
+                    // Clears the previous result so ReplaceResultLast never reports output from an
+                    // earlier run.
+                    _replaceResultLast = string.Empty;
+                }
                 if (nMatches < 1)
                 {
                     ClearResults("No Matches");
@@ -290,27 +311,6 @@ namespace Zalnomex.Decipher.GUI
                     ExpandNode(nodeMatch);
                 }
                 ShowTreeView();
-                // The replacement result is rebuilt only when a replace expression is set. Escape
-                // sequences like \t or \n typed by the user are unescaped first, so they act as
-                // real characters in the replacement.
-                if (_replaceExpression != string.Empty)
-                {
-                    try
-                    {
-                       string unescaped = Regex.Unescape(_replaceExpression);
-                       _replaceResultLast = _regex.Replace(this._InputText, unescaped);
-                    }
-                    catch (Exception err)
-                    {
-                       MessageBox.Show(this, "Invalid Replace Expression" + "\n\n" + err.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    }
-                }
-                else
-                {
-                    // Clears the previous result so ReplaceResultLast never reports output from an
-                    // earlier run.
-                    _replaceResultLast = string.Empty;
-                }
             }
             finally
             {
