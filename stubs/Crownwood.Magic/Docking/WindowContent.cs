@@ -36,6 +36,10 @@ namespace Crownwood.Magic.Docking
         public WindowContentTabbed()
         {
             _tabs.Dock = DockStyle.Fill;
+            // The tabs keep no focus of their own: it goes on to the selected content, so that
+            // this window's ActiveControl is a content.
+            _tabs.GotFocus += (sender, e) => BeginInvoke(new MethodInvoker(
+                () => _tabs.SelectedTab.SelectNextControl(null, true, true, true, false)));
             Controls.Add(_tabs);
         }
 
