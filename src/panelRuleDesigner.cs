@@ -74,6 +74,12 @@ namespace Zalnomex.Decipher.GUI
             // Selecting a match result highlights it in the input text panel, so both panels must
             // exist before this wiring.
             _panelMatchResults.ResultSelected +=  new ResultSelectedEventHandler(_panelInputText.MatchResults_ResultSelected);
+            _panelMatchResults.MatchFinished += new EventHandler(_panelMatchResults_MatchFinished);
+            _panelLanguageElements.ElementInsert += new ElementInsertEventHandler(_panelLanguageElements_ElementInsert);
+
+            // The expression panel is never docked as content, so it is joined to this designer here
+            // to hear RuleLoad.
+            _panelRegularExpression.ParentWindow = this;
             _manager.SaveCustomConfig += new Crownwood.Magic.Docking.DockingManager.SaveCustomConfigHandler(OnSaveConfig);
             _manager.LoadCustomConfig += new Crownwood.Magic.Docking.DockingManager.LoadCustomConfigHandler(OnLoadConfig);
 
@@ -128,12 +134,11 @@ namespace Zalnomex.Decipher.GUI
         public void RunRegEx()
         {
             // Options, text and replacement must be pushed before DisplayResults, which reads
-            // them; the replace result is read only afterwards.
+            // them; the replace result is copied once the match has finished.
             _panelMatchResults.RegExOpt = _panelOptions.Options;
             _panelMatchResults.Text = _panelInputText.Text;
             _panelMatchResults.ReplaceExpression = _panelReplaceExpression.Text;
             _panelMatchResults.DisplayResults( _panelRegularExpression.Text );
-            _panelReplaceResults.Text = _panelMatchResults.ReplaceResultLast;
         }
  
  
@@ -292,6 +297,22 @@ namespace Zalnomex.Decipher.GUI
             _manager.ShowContent(content);
         }
 
+        private void _panelMatchResults_MatchFinished(object sender, EventArgs e)
+        {
+            // The match thread raises this; the replace output is copied on the UI thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new EventHandler(_panelMatchResults_MatchFinished), new object[] { sender, e });
+                return;
+            }
+            _panelReplaceResults.Text = _panelMatchResults.ReplaceResultLast;
+        }
+
+        private void _panelLanguageElements_ElementInsert(object sender, ElementInsertEventArgs e)
+        {
+            _panelRegularExpression.InsertElement( e.ElementValue );
+        }
+
         private void OnLoad(object sender, EventArgs ea)
         {
             // On first run there is no layout file, so the default layout is used.
@@ -432,7 +453,7 @@ namespace Zalnomex.Decipher.GUI
             this._panelMatchResults.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
             this._panelMatchResults.ImageIndex = 6;
             this._panelMatchResults.ImageList = this.ilMain;
-            this._panelMatchResults.Text = null;
+            this._panelMatchResults.Text = "";
             this._panelMatchResults.Name = "_panelMatchResults";
             this._panelMatchResults.RegExOpt = System.Text.RegularExpressions.RegexOptions.None;
             this._panelMatchResults.ReplaceExpression = "";
