@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using Crownwood.Magic.Docking;
 using Xunit;
 
 namespace Zalnomex.Decipher.GUI.Tests

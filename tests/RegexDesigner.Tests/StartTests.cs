@@ -12,11 +12,8 @@ namespace Zalnomex.Decipher.GUI.Tests
         {
             Ui.Run(() =>
             {
-                using (frmMain form = new frmMain())
+                using (frmMain form = Ui.Start())
                 {
-                    form.Show();
-                    Application.DoEvents();
-
                     RuleDesignerWindow[] panels = { form._panelInputText, form._panelMatchResults, form._panelRegularExpression,
                         form._panelOptions, form._panelReplaceExpression, form._panelReplaceResults, form._panelLanguageElements };
                     foreach (RuleDesignerWindow panel in panels)
