@@ -235,16 +235,11 @@ namespace Zalnomex.Decipher.GUI
                 if (nMatches < 1)
                 {
                     ClearResults("No Matches");
-                    lblRunInfo.Text = "Execute: " + GetTimeSpanDescription(span);
+                    SetRunInfo("Execute: " + GetTimeSpanDescription(span));
                     return;
                 }
-                // Layout stays suspended until ShowTreeView resumes it once every node has been
-                // queued.
-                tvResult.SuspendLayout();
-
                 DateTime dtTest = DateTime.Now;
-                tvResult.Visible = false;
-                tvResult.Nodes.Clear();
+                HideTreeView();
                 TimeSpan spanTest = DateTime.Now.Subtract(dtTest);
 
                 SetRunInfo("Execute: " + GetTimeSpanDescription(span));
@@ -359,6 +354,22 @@ namespace Zalnomex.Decipher.GUI
                 return;
             }
             parentNode.Nodes.Add(childNode);
+        }
+
+        /// <summary>
+        /// Posted before any node is added. Layout stays suspended until ShowTreeView resumes it
+        /// once every node has been queued.
+        /// </summary>
+        private void HideTreeView()
+        {
+            if (this.InvokeRequired == true)
+            {
+                this.BeginInvoke(new ShowTreeViewDelegate(HideTreeView), new object[] {});
+                return;
+            }
+            tvResult.SuspendLayout();
+            tvResult.Visible = false;
+            tvResult.Nodes.Clear();
         }
 
         /// <summary>
