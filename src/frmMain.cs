@@ -617,7 +617,9 @@ namespace Zalnomex.Decipher.GUI
             // they persist between searches and into the layout file.
             FindForm frmFind = new FindForm(tbox, sWhatActive);
             frmFind.Location = this._FindWindowLocation;
-            frmFind.Size = this._FindWindowSize;
+            // No size is kept before the first layout save; the dialog then keeps its designed size.
+            if (!this._FindWindowSize.IsEmpty)
+                frmFind.Size = this._FindWindowSize;
             frmFind.FindText = this._FindText;
             frmFind.MatchCase = this._FindMatchCase;
             frmFind.IsRegularExpression = this._FindIsRegularExpression;
