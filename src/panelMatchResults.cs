@@ -82,8 +82,8 @@ namespace Zalnomex.Decipher.GUI
                 sDesc = sDesc + span.Seconds + " sec ";
             }
             // Whole seconds with no remaining milliseconds, for example 2000 ms, give "2 sec" with
-            // no ms part.
-            if ((span.Milliseconds > 0) || (span.TotalMilliseconds == 0))
+            // no ms part; a span under one millisecond gives "0 ms".
+            if ((span.Milliseconds > 0) || (span.TotalMilliseconds < 1))
             {
                 sDesc = sDesc + span.Milliseconds + " ms";
             }

@@ -33,7 +33,7 @@ namespace Zalnomex.Decipher.GUI.Tests
                         second.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
                     TreeNode digits = second.Nodes.Cast<TreeNode>().First(n => n.Text == "Group '1': '2'");
                     Assert.Equal(new[] { "Capture '2' at pos 4 len 1", "Capture '2' at pos 5 len 1" }, digits.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                    Assert.StartsWith("Execute: ", Ui.Get<Label>(form._panelMatchResults, "lblRunInfo").Text);
+                    Assert.Matches(@"^Execute: (\d+ (hrs|min|sec|ms) ?)+$", Ui.Get<Label>(form._panelMatchResults, "lblRunInfo").Text);
                     Assert.Equal("a\t b\t", form._panelReplaceResults.Text);
                 }
             });
@@ -58,6 +58,7 @@ namespace Zalnomex.Decipher.GUI.Tests
                     Assert.Equal("a<b>c", form._panelReplaceResults.Text);
                     Assert.Equal(new[] { "No Matches" }, Ui.Match(form, "xyz", "(b)", "<$1>"));
                     Assert.Equal("xyz", form._panelReplaceResults.Text);
+                    Assert.Matches(@"^Execute: (\d+ (hrs|min|sec|ms) ?)+$", Ui.Get<Label>(form._panelMatchResults, "lblRunInfo").Text);
                     Ui.Match(form, "abc", "b");
                     Assert.Equal("", form._panelReplaceResults.Text);
                 }
@@ -252,10 +253,12 @@ namespace Zalnomex.Decipher.GUI.Tests
                     input.Text = "One one ONE two";
                     input.Focus();
                     string title = null, found = null, selected = null, empty = null, bad = null, none = null;
+                    bool fits = false;
                     Ui.WhenShown(find =>
                     {
                         FindForm dialog = (FindForm)find;
                         title = dialog.Text;
+                        fits = dialog.Width >= dialog.MinimumSize.Width && dialog.Height >= dialog.MinimumSize.Height;
                         Button findButton = Ui.Get<Button>(dialog, "btnFindNext");
                         ListView results = Ui.Get<ListView>(dialog, "ctlResultListView");
 
@@ -293,6 +296,7 @@ namespace Zalnomex.Decipher.GUI.Tests
                     Ui.Click(form, "mitmEdit_Find");
 
                     Assert.Equal("Search in Input Text", title);
+                    Assert.True(fits, "The first Find dialog is smaller than its MinimumSize.");
                     Assert.Equal("Enter some text to search for.", empty);
                     Assert.Equal("One,one,ONE|1|two", found);
                     Assert.Equal("4:one", selected);
