@@ -159,6 +159,8 @@ namespace Zalnomex.Decipher.GUI
             node.ImageIndex = IMAGE_MATCH;
             tvResult.Nodes.Add(node);
             tvResult.Visible = true;
+            // Resumes the layout that a cancelled run's HideTreeView left suspended.
+            tvResult.ResumeLayout(true);
         }
 
         public bool DisplayResults(string regularExpressionText)
@@ -190,13 +192,13 @@ namespace Zalnomex.Decipher.GUI
                 return false;
             }
             // Matching runs on its own thread so a slow pattern does not freeze the window.
-            // MatchStarted fires after the thread has started.
+            // MatchStarted fires before the thread starts, so it always precedes MatchFinished.
             _RunRegexThread = new Thread(new ThreadStart(ExecuteRegex));
-            _RunRegexThread.Start();
             if (MatchStarted != null)
             {
                 MatchStarted(this, EventArgs.Empty);
             }
+            _RunRegexThread.Start();
             return true;
         }
 
@@ -221,7 +223,9 @@ namespace Zalnomex.Decipher.GUI
                        string unescaped = Regex.Unescape(_replaceExpression);
                        _replaceResultLast = _regex.Replace(this._InputText, unescaped);
                     }
-                    catch (Exception err)
+                    // Only a bad replace expression is reported; a cancel's ThreadAbortException
+                    // passes on.
+                    catch (ArgumentException err)
                     {
                        MessageBox.Show(this, "Invalid Replace Expression" + "\n\n" + err.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
@@ -287,7 +291,6 @@ namespace Zalnomex.Decipher.GUI
                     {
                         Capture cap = g.Captures[c];
                         TreeNode nodeCapture = new TreeNode("Capture '" + cap.Value + "' at pos "  + cap.Index + " len " + cap.Length);
-                        AddSubNode(nodeGroup, nodeCapture);
                         nodeCapture.ImageIndex = IMAGE_CAPTURE;
                         nodeCapture.SelectedImageIndex = IMAGE_CAPTURE;
                         panelMatchResults.MatchLocation loc = new MatchLocation();
@@ -295,6 +298,7 @@ namespace Zalnomex.Decipher.GUI
                         loc.Start = cap.Index;
                         loc.Length = cap.Length;
                         nodeCapture.Tag = loc;
+                        AddSubNode(nodeGroup, nodeCapture);
                     }
                     // Groups with several captures, such as those under a quantifier, are opened
                     // so repeated captures are visible without a click.
@@ -392,14 +396,16 @@ namespace Zalnomex.Decipher.GUI
         }
 
         /// <summary>
-        /// Aborting stops the worker mid-match. The tree is then reset to a single message node.
+        /// Aborting stops the worker mid-match. Once it has ended, the reset to a single message
+        /// node is queued behind every tree call the worker posted.
         /// </summary>
         public void CancelMatch()
         {
             if (_RunRegexThread.IsAlive)
             {
                _RunRegexThread.Abort();
-               ClearResults("Match Cancelled");
+               _RunRegexThread.Join();
+               this.BeginInvoke(new SingleStringParamDelegate(ClearResults), new object[] {"Match Cancelled"});
             }
         }
 

@@ -143,6 +143,22 @@ namespace Zalnomex.Decipher.GUI.Tests
                     Assert.Equal("Match Cancelled", Ui.Tree(form._panelMatchResults, "tvResult").Nodes.Cast<TreeNode>().Single().Text);
                     Assert.False(Ui.Get<ToolBarButton>(form, "tbbCancel").Enabled);
                     Assert.True(form._panelInputText.Enabled);
+
+                    // Cancelled while the worker is still queueing result nodes.
+                    form.DisplaySingleInstancePanel("Match Results");
+                    form._panelInputText.Text = string.Join("\r\n", Enumerable.Repeat("aaaaaaaaaa", 500));
+                    form._panelRegularExpression.Text = "(a)";
+                    form._panelReplaceExpression.Text = "b";
+                    Ui.Click(form, "mitmExpression_Match");
+                    Ui.WaitFor(() => form._panelMatchResults.ReplaceResultLast.StartsWith("b"));
+                    System.Threading.Thread.Sleep(20);
+                    Ui.Click(form, "mitmExpression_Cancel");
+                    TreeView tree = Ui.Tree(form._panelMatchResults, "tvResult");
+                    Ui.WaitFor(() => Ui.Get<ToolBarButton>(form, "tbbTestRegex").Enabled && tree.Visible);
+                    for (int i = 0; i < 20; i++)
+                        Application.DoEvents();
+                    Assert.Equal("Match Cancelled", tree.Nodes.Cast<TreeNode>().Single().Text);
+                    Assert.True(tree.Visible);
                 }
             });
         }
