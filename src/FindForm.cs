@@ -40,6 +40,7 @@ namespace Zalnomex.Decipher.GUI
 
         private bool _SearchControlHideSelection = true;
         private int  _LastSearchTermLength = 0;
+        private int  _SearchCount = 0;
 
         #region " Construction and Destruction "
 
@@ -116,6 +117,7 @@ namespace Zalnomex.Decipher.GUI
             // For literal searches the highlight length is the length of the typed term, taken
             // before the search runs.
             _LastSearchTermLength = ctlFindText.Text.Length;
+            int               search = ++_SearchCount;
 
             RegexOptions      options = RegexOptions.None;
             Regex             regex = null;
@@ -183,9 +185,11 @@ namespace Zalnomex.Decipher.GUI
                 item.Tag = searchResult;
                 ctlResultListView.Items.Add(item);
 
-                // Keeps the UI responsive during long result lists, but it also lets other input
-                // events run in the middle of the loop.
+                // Keeps the UI responsive during long result lists. A search started meanwhile has
+                // refilled the list, and a closed dialog needs none, so this one stops there.
                 Application.DoEvents();
+                if (search != _SearchCount || DialogResult != DialogResult.None)
+                    return;
             }
 
             ctlResultListView.ResumeLayout(true);

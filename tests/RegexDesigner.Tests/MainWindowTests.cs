@@ -268,8 +268,9 @@ namespace Zalnomex.Decipher.GUI.Tests
                     TextBox input = Ui.Get<TextBox>(form._panelInputText, "ctlInput");
                     input.Text = "One one ONE two";
                     input.Focus();
-                    string title = null, found = null, selected = null, empty = null, bad = null, none = null;
+                    string title = null, found = null, selected = null, empty = null, bad = null, none = null, refilled = null;
                     bool fits = false;
+                    int stopped = 0;
                     Ui.WhenShown(find =>
                     {
                         FindForm dialog = (FindForm)find;
@@ -306,6 +307,22 @@ namespace Zalnomex.Decipher.GUI.Tests
                         answer = Ui.AnswerMessage(DialogResult.OK);
                         findButton.PerformClick();
                         none = answer();
+
+                        // Find again while a long list fills replaces that list; Cancel stops the fill.
+                        input.Text = string.Concat(Enumerable.Repeat("ab ", 30));
+                        dialog.FindText = "ab";
+                        Timer again = new Timer { Interval = 50 };
+                        again.Tick += (sender, e) => { again.Dispose(); dialog.FindText = "b"; findButton.PerformClick(); };
+                        again.Start();
+                        findButton.PerformClick();
+                        again.Dispose();
+                        refilled = string.Join(",", results.Items.Cast<ListViewItem>().Select(i => i.Text).Distinct()) + results.Items.Count;
+                        Timer cancel = new Timer { Interval = 50 };
+                        cancel.Tick += (sender, e) => { cancel.Dispose(); Ui.Get<Button>(dialog, "btnCancel").PerformClick(); };
+                        cancel.Start();
+                        findButton.PerformClick();
+                        cancel.Dispose();
+                        stopped = results.Items.Count;
                         dialog.Location = new System.Drawing.Point(40, 50);
                         dialog.Close();
                     });
@@ -318,11 +335,13 @@ namespace Zalnomex.Decipher.GUI.Tests
                     Assert.Equal("4:one", selected);
                     Assert.StartsWith("Error in regular expression ", bad);
                     Assert.Equal("No matches found for the regular expression \"three\".", none);
+                    Assert.Equal("b30", refilled);
+                    Assert.InRange(stopped, 1, 29);
 
                     FindForm reopened = null;
                     Ui.WhenShown(find => { reopened = (FindForm)find; find.Close(); });
                     Ui.Click(form, "mitmEdit_Find");
-                    Assert.Equal("three", reopened.FindText);
+                    Assert.Equal("b", reopened.FindText);
                     Assert.True(reopened.MatchCase && reopened.IsRegularExpression);
                     Assert.Equal(new System.Drawing.Point(40, 50), reopened.Location);
                 }
