@@ -89,10 +89,9 @@ namespace Zalnomex.Decipher.GUI
 			this._IsDirty = false;
 		}
 
-		private void ctlRegularExpression_KeyPress ( object sender, System.Windows.Forms.KeyPressEventArgs e )
+		private void ctlRegularExpression_TextChanged ( object sender, System.EventArgs e )
 		{
-			// Only KeyPress sets the flag, so a paste or an InsertElement call does not mark the
-			// pattern dirty.
+			// Any change marks the pattern dirty, typed, pasted or inserted as an element.
 			this._IsDirty = true;
 		}
 
@@ -151,7 +150,7 @@ namespace Zalnomex.Decipher.GUI
 			this.ctlRegularExpression.TabIndex = 1;
 			this.ctlRegularExpression.Text = "(?<protocol>http|ftp)://(?<domain>[^/\\r\\n]+)(?<path>/[^\\r\\n]*)?";
 			this.ctlRegularExpression.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ctlRegularExpression_KeyDown);
-			this.ctlRegularExpression.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.ctlRegularExpression_KeyPress);
+			this.ctlRegularExpression.TextChanged += new System.EventHandler(this.ctlRegularExpression_TextChanged);
 			// 
 			// lblRegularExpression
 			// 

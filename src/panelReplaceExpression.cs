@@ -61,8 +61,7 @@ namespace Zalnomex.Decipher.GUI
 
 		private void ctlReplaceExpression_TextChanged ( object sender, System.EventArgs e )
 		{
-			// Unlike the find panel, any text change marks the panel dirty here, including pastes
-			// and code assignments.
+			// Any text change marks the panel dirty, including pastes and code assignments.
 			this._IsDirty = true;
 		}
 

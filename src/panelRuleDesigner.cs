@@ -361,8 +361,6 @@ namespace Zalnomex.Decipher.GUI
         
         protected void OnSaveConfig(XmlTextWriter xmlOut) 
         {
-            // The VisibleContent element is opened here but not closed; closing it is left to the
-            // docking manager's writer.
             xmlOut.WriteStartElement("VisibleContent");
             foreach (Content c in _manager.Contents)
             {
@@ -373,6 +371,7 @@ namespace Zalnomex.Decipher.GUI
                 xmlOut.WriteAttributeString("Visible", "true");
                 xmlOut.WriteEndElement();
             }
+            xmlOut.WriteEndElement();
         }
 
 
@@ -391,7 +390,9 @@ namespace Zalnomex.Decipher.GUI
                     break;
 
                 case "Save":
-                    OnRuleSave();
+                    // With no rule loaded there is nothing to save.
+                    if (_ruleEdit != null)
+                        OnRuleSave();
                     break;
             }
         }

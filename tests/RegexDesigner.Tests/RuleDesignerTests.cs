@@ -97,6 +97,9 @@ namespace Zalnomex.Decipher.GUI.Tests
         {
             Ui.Run(() =>
             {
+                using (panelRuleDesigner empty = new panelRuleDesigner())
+                    Press(empty, "Save");
+
                 using (RuleDesignerExampleForm host = StartHost())
                 {
                     panelRuleDesigner designer = host.Designer;
@@ -160,11 +163,15 @@ namespace Zalnomex.Decipher.GUI.Tests
                 using (RuleDesignerExampleForm host = StartHost())
                 {
                     panelRuleDesigner designer = host.Designer;
-                    designer._panelRegularExpression.Text = "";
+                    FormatRule rule = Rule("Empty");
+                    rule.FindPattern = "";
+                    designer.RuleEdit(rule);
+                    Assert.False(designer.IsDirty);
                     TreeView tree = Ui.Tree(designer._panelLanguageElements, "ctlLangElementTreeView");
                     tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Anchors").Nodes[0];
                     typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { EventArgs.Empty });
                     Assert.Equal("^", designer._panelRegularExpression.Text);
+                    Assert.True(designer.IsDirty);
                 }
             });
         }
