@@ -55,6 +55,7 @@ namespace Zalnomex.Decipher.GUI
         /// </summary>
         private System.Text.RegularExpressions.Regex _regex;
         private System.Threading.Thread _RunRegexThread;
+        private bool _RunRegexFinished;
 
         public panelMatchResults()
         {
@@ -194,6 +195,7 @@ namespace Zalnomex.Decipher.GUI
             // Matching runs on its own thread so a slow pattern does not freeze the window.
             // MatchStarted fires before the thread starts, so it always precedes MatchFinished.
             _RunRegexThread = new Thread(new ThreadStart(ExecuteRegex));
+            _RunRegexFinished = false;
             if (MatchStarted != null)
             {
                 MatchStarted(this, EventArgs.Empty);
@@ -313,6 +315,7 @@ namespace Zalnomex.Decipher.GUI
             }
             finally
             {
+                _RunRegexFinished = true;
                 if (MatchFinished != null)
                 {
                     MatchFinished(this, EventArgs.Empty);
@@ -405,6 +408,11 @@ namespace Zalnomex.Decipher.GUI
             {
                _RunRegexThread.Abort();
                _RunRegexThread.Join();
+               // A worker aborted before it entered its try never raised MatchFinished.
+               if (!_RunRegexFinished && MatchFinished != null)
+               {
+                   MatchFinished(this, EventArgs.Empty);
+               }
                this.BeginInvoke(new SingleStringParamDelegate(ClearResults), new object[] {"Match Cancelled"});
             }
         }

@@ -139,8 +139,9 @@ namespace Zalnomex.Decipher.GUI.Tests
                     Message key = Message.Create(input.Handle, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
                     typeof(Control).GetMethod("ProcessKeyMessage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(input, new object[] { key });
 
-                    Ui.WaitFor(() => Ui.Get<ToolBarButton>(form, "tbbTestRegex").Enabled);
-                    Assert.Equal("Match Cancelled", Ui.Tree(form._panelMatchResults, "tvResult").Nodes.Cast<TreeNode>().Single().Text);
+                    TreeView tree = Ui.Tree(form._panelMatchResults, "tvResult");
+                    Ui.WaitFor(() => Ui.Get<ToolBarButton>(form, "tbbTestRegex").Enabled && tree.Nodes.Count > 0);
+                    Assert.Equal("Match Cancelled", tree.Nodes.Cast<TreeNode>().Single().Text);
                     Assert.False(Ui.Get<ToolBarButton>(form, "tbbCancel").Enabled);
                     Assert.True(form._panelInputText.Enabled);
 
@@ -153,7 +154,6 @@ namespace Zalnomex.Decipher.GUI.Tests
                     Ui.WaitFor(() => form._panelMatchResults.ReplaceResultLast.StartsWith("b"));
                     System.Threading.Thread.Sleep(20);
                     Ui.Click(form, "mitmExpression_Cancel");
-                    TreeView tree = Ui.Tree(form._panelMatchResults, "tvResult");
                     Ui.WaitFor(() => Ui.Get<ToolBarButton>(form, "tbbTestRegex").Enabled && tree.Visible);
                     for (int i = 0; i < 20; i++)
                         Application.DoEvents();
