@@ -39,14 +39,6 @@ namespace Zalnomex.Decipher.GUI.Tests
                 .Invoke(toolbar, new object[] { new ToolBarButtonClickEventArgs(button) });
         }
 
-        private static void TypeInExpression(panelRuleDesigner designer, string text)
-        {
-            designer._panelRegularExpression.Text = text;
-            TextBox box = Ui.Get<TextBox>(designer._panelRegularExpression, "ctlRegularExpression");
-            typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(box, new object[] { new KeyPressEventArgs('x') });
-        }
-
         [Fact]
         public void RuleEditLoadsTheRuleIntoEveryPanel()
         {
@@ -112,7 +104,7 @@ namespace Zalnomex.Decipher.GUI.Tests
                     Assert.Equal(new DateTime(2000, 1, 1), rule.ModifyDate);
 
                     Ui.Get<TextBox>(designer, "ctlTitle").Text = "Swap pairs";
-                    TypeInExpression(designer, @"(\w)(\d+)");
+                    designer._panelRegularExpression.Text = @"(\w)(\d+)";
                     CheckedListBox options = Ui.Get<CheckedListBox>(designer._panelOptions, "ctlOptionList");
                     options.SetItemChecked(options.Items.IndexOf("Multiline"), true);
                     designer._panelInputText.Text = "a12";
@@ -145,7 +137,7 @@ namespace Zalnomex.Decipher.GUI.Tests
                     Assert.Equal("Do you want to save changes to this Rule?", message());
                     Assert.Equal("First edited", first.Title);
 
-                    TypeInExpression(designer, "discarded");
+                    designer._panelRegularExpression.Text = "discarded";
                     Ui.AnswerMessage(DialogResult.No);
                     designer.RuleEdit(first);
                     Assert.Equal(@"(\w)(\d)", second.FindPattern);
