@@ -49,7 +49,7 @@ namespace Zalnomex.Decipher.GUI
         private System.ComponentModel.IContainer components;
         private MenuItem mitmExpression_Match;
         private ToolBarButton tbbCancel;
-        private ToolBarButton toolBarButton1;
+        private ToolBarButton tbbFeedback;
         private MenuItem mitmExpression_Sep1;
         private ToolBarButton tbbSep2;
         private ToolBarButton tbbNew;
@@ -62,7 +62,7 @@ namespace Zalnomex.Decipher.GUI
         private MenuItem mitmEdit_Find;
         private OpenFileDialog ctlOpenFileDialog;
         private SaveFileDialog ctlSaveFileDialog;
-        private MenuItem menuItem3;
+        private MenuItem mitmExpression_Sep2;
         private MenuItem mitmExpression_SaveAs;
         private MenuItem mitmExpression_Open;
 		#endregion Controls
@@ -244,7 +244,7 @@ namespace Zalnomex.Decipher.GUI
                 // Only need to take action if not visible
                 if (contentExisting.Visible == false)
                 {
-                    // If it has a root content then it is docked
+                    // Without a root content it is not docked
                     if (wc == null)
                     {
                         // Show as the last requested initial
@@ -696,12 +696,12 @@ namespace Zalnomex.Decipher.GUI
             this.tbbTestRegex = new System.Windows.Forms.ToolBarButton();
             this.tbbCancel = new System.Windows.Forms.ToolBarButton();
             this.tbbSep2 = new System.Windows.Forms.ToolBarButton();
-            this.toolBarButton1 = new System.Windows.Forms.ToolBarButton();
+            this.tbbFeedback = new System.Windows.Forms.ToolBarButton();
             this.ctlOpenFileDialog = new System.Windows.Forms.OpenFileDialog();
             this.ctlSaveFileDialog = new System.Windows.Forms.SaveFileDialog();
             this.mitmExpression_SaveAs = new System.Windows.Forms.MenuItem();
             this.mitmExpression_Open = new System.Windows.Forms.MenuItem();
-            this.menuItem3 = new System.Windows.Forms.MenuItem();
+            this.mitmExpression_Sep2 = new System.Windows.Forms.MenuItem();
             this.SuspendLayout();
             // 
             // mainMenu1
@@ -722,7 +722,7 @@ namespace Zalnomex.Decipher.GUI
             this.mitmExpression_Sep1,
             this.mitmExpression_Open,
             this.mitmExpression_SaveAs,
-            this.menuItem3,
+            this.mitmExpression_Sep2,
             this.mitmExpression_Exit});
             this.mnuExpression.Text = "E&xpression";
             // 
@@ -909,7 +909,7 @@ namespace Zalnomex.Decipher.GUI
             this.tbbTestRegex,
             this.tbbCancel,
             this.tbbSep2,
-            this.toolBarButton1});
+            this.tbbFeedback});
             this.tbMain.DropDownArrows = true;
             this.tbMain.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.tbMain.ImageList = this.ilMain;
@@ -951,11 +951,11 @@ namespace Zalnomex.Decipher.GUI
             this.tbbSep2.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
             this.tbbSep2.Visible = false;
             // 
-            // toolBarButton1
+            // tbbFeedback
             // 
-            this.toolBarButton1.ImageIndex = 3;
-            this.toolBarButton1.Text = "Feedback";
-            this.toolBarButton1.Visible = false;
+            this.tbbFeedback.ImageIndex = 3;
+            this.tbbFeedback.Text = "Feedback";
+            this.tbbFeedback.Visible = false;
             // 
             // ctlOpenFileDialog
             // 
@@ -973,7 +973,7 @@ namespace Zalnomex.Decipher.GUI
             // 
             this.mitmExpression_SaveAs.Index = 5;
             this.mitmExpression_SaveAs.Text = "&Save As...";
-            this.mitmExpression_SaveAs.Click += new System.EventHandler(this.menuItem1_Click);
+            this.mitmExpression_SaveAs.Click += new System.EventHandler(this.mitmExpression_SaveAs_Click);
             // 
             // mitmExpression_Open
             // 
@@ -981,10 +981,10 @@ namespace Zalnomex.Decipher.GUI
             this.mitmExpression_Open.Text = "&Open...";
             this.mitmExpression_Open.Click += new System.EventHandler(this.mitmExpression_Open_Click);
             // 
-            // menuItem3
+            // mitmExpression_Sep2
             // 
-            this.menuItem3.Index = 6;
-            this.menuItem3.Text = "-";
+            this.mitmExpression_Sep2.Index = 6;
+            this.mitmExpression_Sep2.Text = "-";
             // 
             // frmMain
             // 
@@ -1113,7 +1113,7 @@ namespace Zalnomex.Decipher.GUI
             LoadRegex();
         }
 
-        private void menuItem1_Click(object sender, System.EventArgs e)
+        private void mitmExpression_SaveAs_Click(object sender, System.EventArgs e)
         {
             SaveRegex();
         }
