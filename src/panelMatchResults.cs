@@ -172,15 +172,9 @@ namespace Zalnomex.Decipher.GUI
                 MessageBox.Show(this, "Enter a Regular Expression before matching.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
-            DateTime dtStart;
-            TimeSpan spanConvert;
             try
             {
-                // Only construction of the Regex is timed here; matching is timed separately on
-                // the worker thread.
-                dtStart = DateTime.Now;
                 _regex = new Regex(regularExpressionText, _optRegex);
-                spanConvert = DateTime.Now.Subtract(dtStart);
             }
             catch (ArgumentException err)
             {
@@ -210,7 +204,7 @@ namespace Zalnomex.Decipher.GUI
             {
                 // Group numbers of the pattern, read once so each group index below can be mapped
                 // to its name or number via GroupNameFromNumber.
-                int[] ext = _regex.GetGroupNumbers();
+                int[] groupNumbers = _regex.GetGroupNumbers();
                 DateTime dtStart = DateTime.Now;
                 MatchCollection matches = _regex.Matches(this._InputText);
                 int nMatches = matches.Count;
@@ -244,9 +238,7 @@ namespace Zalnomex.Decipher.GUI
                     SetRunInfo("Execute: " + GetTimeSpanDescription(span));
                     return;
                 }
-                DateTime dtTest = DateTime.Now;
                 HideTreeView();
-                TimeSpan spanTest = DateTime.Now.Subtract(dtTest);
 
                 SetRunInfo("Execute: " + GetTimeSpanDescription(span));
                 // One top-level node per match. Groups are attached under their match and captures
@@ -257,7 +249,7 @@ namespace Zalnomex.Decipher.GUI
                     TreeNode nodeMatch = new TreeNode("Match '" + m.Value + "' " + ((m.Success == true) ? "" : "not found"));
                     nodeMatch.ImageIndex = IMAGE_MATCH;
                     nodeMatch.SelectedImageIndex = IMAGE_MATCH;
-                    panelMatchResults.MatchLocation locMatch = new MatchLocation();
+                    MatchLocation locMatch = new MatchLocation();
                     locMatch.NodeType = MatchLocationType.Match;
                     locMatch.Start = m.Index;
                     locMatch.Length = m.Length;
@@ -268,13 +260,13 @@ namespace Zalnomex.Decipher.GUI
                     for (int i=1; i < m.Groups.Count; i++)
                     {
                     Group g = m.Groups[i];
-                    TreeNode nodeGroup = new TreeNode("Group '" + _regex.GroupNameFromNumber(ext[i]) + "'");
+                    TreeNode nodeGroup = new TreeNode("Group '" + _regex.GroupNameFromNumber(groupNumbers[i]) + "'");
                     if (g.Success == true)
                     {
                         nodeGroup.Text += ": '" + g.Value + "'";
                         nodeGroup.ImageIndex = IMAGE_GROUPFOUND;
                         nodeGroup.SelectedImageIndex = IMAGE_GROUPFOUND;
-                        panelMatchResults.MatchLocation locGroup = new MatchLocation();
+                        MatchLocation locGroup = new MatchLocation();
                         locGroup.NodeType = MatchLocationType.Group;
                         locGroup.Start = g.Index;
                         locGroup.Length = g.Length;
@@ -295,7 +287,7 @@ namespace Zalnomex.Decipher.GUI
                         TreeNode nodeCapture = new TreeNode("Capture '" + cap.Value + "' at pos "  + cap.Index + " len " + cap.Length);
                         nodeCapture.ImageIndex = IMAGE_CAPTURE;
                         nodeCapture.SelectedImageIndex = IMAGE_CAPTURE;
-                        panelMatchResults.MatchLocation loc = new MatchLocation();
+                        MatchLocation loc = new MatchLocation();
                         loc.NodeType = MatchLocationType.Capture;
                         loc.Start = cap.Index;
                         loc.Length = cap.Length;
