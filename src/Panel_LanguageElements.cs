@@ -117,7 +117,7 @@ namespace Zalnomex.Decipher.GUI
 		}
 
 		[DefaultValue(false), Browsable(false)]
-		public bool IsDirty
+		public new bool IsDirty
 		{
 			get { return _IsDirty; }
 			set { _IsDirty = value; }
@@ -257,7 +257,6 @@ namespace Zalnomex.Decipher.GUI
         {
             Assembly thisExe;
             thisExe = System.Reflection.Assembly.GetExecutingAssembly();
-            ResourceManager rm = new ResourceManager("Zalnomex.Decipher.GUI", thisExe);
 
             // The resource name must match the embedded file's full manifest name; if it differs
             // the stream is null and the reader constructor throws.
@@ -323,18 +322,18 @@ namespace Zalnomex.Decipher.GUI
 
             // Every node added by LoadLanguageElements has a LangElement tag, so the cast is
             // expected to succeed.
-            LangElement node = ctlLangElementTreeView.SelectedNode.Tag as LangElement;
-            ctlLangElementDescription.Text = node.Description;
+            LangElement element = ctlLangElementTreeView.SelectedNode.Tag as LangElement;
+            ctlLangElementDescription.Text = element.Description;
         }
 
         private void ctlLangElementTreeView_DoubleClick(object sender, EventArgs e)
         {
             if (ctlLangElementTreeView.SelectedNode == null) return;
 
-            LangElement node = ctlLangElementTreeView.SelectedNode.Tag as LangElement;
+            LangElement element = ctlLangElementTreeView.SelectedNode.Tag as LangElement;
             // Only non-empty values raise ElementInsert, which skips group nodes.
-            if (node.Value.Length > 0)
-                OnElementInsert(node.Value);
+            if (element.Value.Length > 0)
+                OnElementInsert(element.Value);
         }
 
         protected override void Dispose(bool disposing)

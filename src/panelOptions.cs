@@ -65,12 +65,11 @@ namespace Zalnomex.Decipher.GUI
         {
             String[] sOption; //holds names of all defined values
             Array oEnum; //holds IntValue of all defined values
-            RegexOptions oFlags = RegexOptions.None;
             Boolean bResult;
             
             // Names and values come back in the same order, so index i pairs a name with its flag.
-            sOption = Enum.GetNames(oFlags.GetType());
-            oEnum = Enum.GetValues(oFlags.GetType());
+            sOption = Enum.GetNames(typeof(RegexOptions));
+            oEnum = Enum.GetValues(typeof(RegexOptions));
 
             ctlOptionList.Items.Clear();
 
